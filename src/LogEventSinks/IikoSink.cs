@@ -15,20 +15,20 @@ namespace Plugin.LogEventSinks
         }
 
         /// <summary>
-        /// Maps Serilog levels onto the host log. Only Error and Information map one to one;
-        /// Verbose, Debug, Warning and Fatal all go to Warn.
+        /// Maps Serilog levels onto the host log. Error and Fatal go to Error, Information to Info;
+        /// Verbose, Debug and Warning all go to Warn.
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
             var renderedMessage = logEvent.RenderMessage(_formatProvider);
 
-            // The exception is passed on only at Error level; at other levels it is dropped and
-            // only the rendered message is kept.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // The exception is passed on only at Error and Fatal levels; at other levels it is
+            // dropped and only the rendered message is kept.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 PluginContext.Log.Error(renderedMessage, logEvent.Exception);
             }
-            else if (logEvent.Level == LogEventLevel.Error)
+            else if (logEvent.Level >= LogEventLevel.Error)
             {
                 PluginContext.Log.Error(renderedMessage);
             }

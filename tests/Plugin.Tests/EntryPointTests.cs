@@ -107,7 +107,7 @@ namespace Plugin.Tests
             Assert.Equal(new (string, string, Exception)[]
             {
                 ("Error", "e", failure), ("Error", "e", null), ("Info", "i", null),
-                ("Warn", "v", null), ("Warn", "d", null), ("Warn", "w", null), ("Warn", "f", null),
+                ("Warn", "v", null), ("Warn", "d", null), ("Warn", "w", null), ("Error", "f", failure),
             }, log.Entries);
         }
     }
