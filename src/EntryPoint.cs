@@ -9,8 +9,6 @@ using Resto.Front.Api.Attributes;
 using Sentry.Serilog;
 using Serilog;
 using Plugin.SailPlay;
-using Serilog.Configuration;
-using Serilog.Debugging;
 using PluginContext = Resto.Front.Api.PluginContext;
 using SailPlayPluginContext = Plugin.SailPlay.PluginContext;
 
