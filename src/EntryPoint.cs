@@ -67,7 +67,7 @@ namespace Plugin
                 {
                     options.Dsn = Consts.SentryDsn;
                     options.SendDefaultPii = true;
-                    options.StackTraceMode = global::Sentry.StackTraceMode.Enhanced;
+                    options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
                     options.MaxBreadcrumbs = 200;
                     
                     options.Environment = Consts.ReleaseType;
