@@ -1,6 +1,5 @@
 // Stand-in for the Sentry.Serilog package, which no registry serves here: a Serilog sink that hands events to the Sentry SDK.
 using System;
-using Sentry;
 using Sentry.Serilog;
 using Serilog.Configuration;
 using Serilog.Core;
